@@ -14,13 +14,14 @@ namespace FenlaDor
         }
         public static AppConfig Config { get; set; } = new AppConfig();
         public static string ConfigPath = AppDomain.CurrentDomain.BaseDirectory + "\\config.json";
-        public static void SaveConfig()
+        public static bool SaveConfig()
         {
             var json = JsonConvert.SerializeObject(Config);
             try
             {
                 File.WriteAllText(ConfigPath, json);
-            }catch (Exception) { }
+            }catch (Exception) { return false; }
+            return true;
         }
         public static void ReadConfig()
         {

@@ -19,6 +19,7 @@ namespace FenlaDor
         UdpServer server = new UdpServer();
         DispatcherTimer timer = new DispatcherTimer(DispatcherPriority.Render);
         ConsoleBox debug;
+        readonly object logLock = new object();
         public MainWindow()
         {
             InitializeComponent();
@@ -29,7 +30,8 @@ namespace FenlaDor
 
         private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            App.SaveConfig();
+            if (!App.SaveConfig())
+                System.Windows.MessageBox.Show("配置保存失败, 设置没有被保存!", "设置");
             e.Cancel = true;
             Visibility = Visibility.Hidden;
             NotifyIcon.ShowBalloonTip("CyroVan", "窗口只是被隐藏了, 我在右下角图标!", HandyControl.Data.NotifyIconInfoType.Info);
@@ -127,9 +129,12 @@ namespace FenlaDor
                 var logDirFull = Path.GetFullPath(LogDictPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 if (!Path.GetFullPath(SavePath).StartsWith(logDirFull, StringComparison.OrdinalIgnoreCase))
                     return;
-                var Writer = File.AppendText(SavePath);
-                Writer.WriteLine(message.ToString());
-                Writer.Close();
+                lock (logLock)
+                {
+                    var Writer = File.AppendText(SavePath);
+                    Writer.WriteLine(message.ToString());
+                    Writer.Close();
+                }
             }
             catch (Exception) { }
         }

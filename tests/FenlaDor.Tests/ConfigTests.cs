@@ -9,7 +9,7 @@ namespace FenlaDor.Tests
         public void SettingsSurviveSaveAndRead()
         {
             App.Config = new App.AppConfig() { ListenPort = 7001, SaveLog = false, SaveMode = 2 };
-            App.SaveConfig();
+            Assert.True(App.SaveConfig());
             App.Config = new App.AppConfig();
             App.ReadConfig();
             Assert.Equal(7001, App.Config.ListenPort);
@@ -20,6 +20,11 @@ namespace FenlaDor.Tests
             File.WriteAllText(App.ConfigPath, "{ not json");
             App.ReadConfig();
             Assert.Same(current, App.Config);
+
+            var path = App.ConfigPath;
+            App.ConfigPath = Path.GetTempPath();
+            Assert.False(App.SaveConfig());
+            App.ConfigPath = path;
         }
     }
 }

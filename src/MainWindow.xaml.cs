@@ -39,10 +39,8 @@ namespace FenlaDor
 
         private void Init()
         {
-            var left = System.Windows.SystemParameters.WorkArea.Width;
-            var top = System.Windows.SystemParameters.WorkArea.Height;
-            Left = left - Width;
-            Top = top - Height;
+            Left = SystemParameters.WorkArea.Width - Width;
+            Top = SystemParameters.WorkArea.Height - Height;
         }
 
         private void MainWindow_Loaded(object sender, System.Windows.RoutedEventArgs e)

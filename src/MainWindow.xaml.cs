@@ -114,17 +114,17 @@ namespace FenlaDor
             else
                 action(message);
             if (!App.Config.SaveLog) return;
-            string LogDictPath = AppDomain.CurrentDomain.BaseDirectory + "log";
+            string LogDirPath = AppDomain.CurrentDomain.BaseDirectory + "log";
             try
             {
-                if (!Directory.Exists(LogDictPath))
-                    Directory.CreateDirectory(LogDictPath);
-                string SavePath = LogDictPath+"\\";
+                if (!Directory.Exists(LogDirPath))
+                    Directory.CreateDirectory(LogDirPath);
+                string SavePath = LogDirPath+"\\";
                 if (App.Config.SaveMode == 1)
                     SavePath += ToLogFileName(message.tag) + ".txt";
                 else
                     SavePath += Other.StampToDatetime(message.time, false).ToShortDateString().Replace("/", "-") + ".txt";
-                var logDirFull = Path.GetFullPath(LogDictPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                var logDirFull = Path.GetFullPath(LogDirPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 if (!Path.GetFullPath(SavePath).StartsWith(logDirFull, StringComparison.OrdinalIgnoreCase))
                     return;
                 lock (logLock)

@@ -253,7 +253,7 @@ namespace FenlaDor
             Visibility = Visibility.Visible;
         }
 
-        private void MenuItem_Click(object sender, RoutedEventArgs e)
+        private void TestOutputMenuItemClick(object sender, RoutedEventArgs e)
         {
             var msg = new DebugMessag()
             {
